@@ -3,8 +3,8 @@ using UnityEngine;
 using TMPro;
 
 /// <summary>
-/// Host-driven drive-thru queue; each client spawns its own local car copy, and only the host moves
-/// it, so clients see a car that stays at the entrance.
+/// Host-driven drive-thru queue; each client spawns its own local car copy, and the host sends it
+/// its car's position each frame.
 /// </summary>
 public class DriveThruManager : NetworkBehaviour
 {
@@ -99,6 +99,15 @@ public class DriveThruManager : NetworkBehaviour
     void UpdateCurrentNodeRpc(int Num)
     {
         CurrentNode = Num;
+    }
+
+    [Rpc(SendTo.NotServer)]
+    void UpdateCustomerPositionRpc(Vector3 Position)
+    {
+        if (CurrentCustomer != null)
+        {
+            CurrentCustomer.transform.position = Position;
+        }
     }
 
     [Rpc(SendTo.NotServer)]
@@ -210,6 +219,7 @@ public class DriveThruManager : NetworkBehaviour
                         NextCustomer();
                     }
                 }
+                UpdateCustomerPositionRpc(CurrentCustomer.transform.position);
             }
             else
             {

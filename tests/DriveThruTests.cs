@@ -33,7 +33,7 @@ public class DriveThruTests
         Assert.True(AtWindow());
         Assert.Matches($"^{AnyOf("ConversationStarters")}{AnyOf("PotentialOrders")}( And a {AnyOf("PotentialOrders")}){{0,3}}$", Text(host));
         Assert.Equal(Text(host), Text(client));
-        Assert.Equal(0, client.Car.transform.position.x);
+        Assert.Equal(host.Car.transform.position.x, client.Car.transform.position.x);
         var (hostCar, clientCar) = (host.Car, client.Car);
         Frames(600);
         Assert.Same(hostCar, host.Car);
