@@ -40,9 +40,8 @@ public class DriveThruManager : NetworkBehaviour
     {
         CurrentNode = 0;
         UpdateCurrentNodeRpc(CurrentNode);
-        GameObject Squiggus = GameObject.Instantiate(SpaceCarWithCustomerPrefab);
-        Squiggus.transform.position = EntranceNode.transform.position;
-        CurrentCustomer = Squiggus;
+        CurrentCustomer = GameObject.Instantiate(SpaceCarWithCustomerPrefab);
+        CurrentCustomer.transform.position = EntranceNode.transform.position;
 
         NextCustomerForRpc();
     }
@@ -55,9 +54,8 @@ public class DriveThruManager : NetworkBehaviour
     private void NextCustomerForRpc()
     {
         CurrentNode = 0;
-        GameObject Squiggus = GameObject.Instantiate(SpaceCarWithCustomerPrefab);
-        Squiggus.transform.position = EntranceNode.transform.position;
-        CurrentCustomer = Squiggus;
+        CurrentCustomer = GameObject.Instantiate(SpaceCarWithCustomerPrefab);
+        CurrentCustomer.transform.position = EntranceNode.transform.position;
     }
     void RequestOrder()
     {
